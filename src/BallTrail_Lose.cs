@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BallTrail_Lose : BallTrail 
+{
+	public float FrameInterval;
+}
