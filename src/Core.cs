@@ -409,7 +409,7 @@ public class Core : MonoBehaviour
                         SequenceState = SequenceStates.Lose;
                         ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                         ManASwingSequenceTmp = BlackSwingSequence;
-                        ManBSwingSequenceTmp = BlackB3SwingSequence;
+                        ManBB3SwingSequenceTmp = BlackB3SwingSequence;
                         ManBSwingSequenceTmp = BlackSwingSequence;
                         ChangeSequence("Lose-B1-A1 Image");
                         if (Lose_Delegate != null)
@@ -494,7 +494,7 @@ public class Core : MonoBehaviour
                                 SequenceState = SequenceStates.Lose;
                                 ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                                 ManASwingSequenceTmp = BlackSwingSequence;
-                                ManBSwingSequenceTmp = BlackB3SwingSequence;
+                                ManBB3SwingSequenceTmp = BlackB3SwingSequence;
                                 ManBSwingSequenceTmp = BlackSwingSequence;
                                 ChangeSequence("Lose-" + ManBCurPos + "-" + ManAHitPos + " Image");
                                 if (Lose_Delegate != null)

@@ -2,7 +2,7 @@ using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TechMgr;
+using static TechMgr;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1619,6 +1619,7 @@ public class RivalModeScene : BaseScene
 		EnemyScoreText.enabled = true;
 		DotText.enabled = true;
 
+		RoundCount = 0;
 		RivalModeModel.Init();
 		RivalModeModel.LoadLevelProb(TechMgr.Datastore.GameDb.OutterStageOrder*5+PlayerScore + 1);
 		isThisMatchAlreadyRevive = false;

@@ -6,7 +6,8 @@ public enum MovementType
     Up,
     Down,
     Normal,
-    Slow
+    Slow,
+    Fast
 }
 
 [System.Serializable]
