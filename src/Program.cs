@@ -77,10 +77,12 @@ public static class Program
         scene.BTCore.ManAHitPos = scene.BTCore.ManACurPos = "A1";
         scene.BTCore.ManBCurPos = scene.BTCore.ManBNextPos = "B1";
 
-        // The bridge deactivates its own object; its groups show on their own.
+        // The bridge turns its own object off; its parts show inside BridgeGroup.
         RivalModeBridge bridge = scene.Bridge;
+        foreach (Transform part in bridge.transform)
+            if (part != bridge.BridgeGroup.transform)
+                part.SetParent(bridge.BridgeGroup.transform, false);
         bridge.BridgeGroup.transform.SetParent(canvas, false);
-        bridge.RivalBridgeScrollRectGroup.transform.SetParent(canvas, false);
         RivalModeBridgeScrollRect scroll = bridge.RivalBridgeScrollRectGroup.AddComponent<RivalModeBridgeScrollRect>();
         scroll.Bridge = bridge;
         scroll.content = bridge.RivalBridgeScrollContent;
