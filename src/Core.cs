@@ -854,7 +854,7 @@ public class Core : MonoBehaviour
     /// <summary>
     /// Plays the player's swing and decides its outcome. A return counts only when the hit window
     /// is open and the player stands at ManAHitPos. Otherwise MissHitInfo records wrong side first,
-    /// then too early before hitBackStartFrame, then too late once the round is lost, and it keeps
+    /// then too late once the round is lost, then too early before hitBackStartFrame, and it keeps
     /// its previous value if none of these applies. A3 uses its own image and sequence, the other
     /// positions use the main ones, each at 0.023 s per frame.
     /// </summary>
@@ -913,13 +913,13 @@ public class Core : MonoBehaviour
                 {
                     MissHitInfo = MissHitState.WrongSide;
                 }
-                else if (curSpriteIndex < hitBackStartFrame)
-                {
-                    MissHitInfo = MissHitState.TooEarly;
-                }
                 else if (SequenceState == SequenceStates.Lose)
                 {
                     MissHitInfo = MissHitState.TooLate;
+                }
+                else if (curSpriteIndex < hitBackStartFrame)
+                {
+                    MissHitInfo = MissHitState.TooEarly;
                 }
 
                 
@@ -964,13 +964,13 @@ public class Core : MonoBehaviour
             {
                 MissHitInfo = MissHitState.WrongSide;
             }
-            else if (curSpriteIndex < hitBackStartFrame)
-            {
-                MissHitInfo = MissHitState.TooEarly;
-            }
             else if (SequenceState == SequenceStates.Lose)
             {
                 MissHitInfo = MissHitState.TooLate;
+            }
+            else if (curSpriteIndex < hitBackStartFrame)
+            {
+                MissHitInfo = MissHitState.TooEarly;
             }
 
             ManAImage.enabled = true;

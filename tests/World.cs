@@ -86,7 +86,11 @@ public static class World
     public static void Return(Core core, string side = null)
     {
         Until(() => core.IsAbleToHitBack, 10, "the hit window");
-        side = side ?? core.ManAHitPos;
+        Swing(core, side ?? core.ManAHitPos);
+    }
+
+    public static void Swing(Core core, string side)
+    {
         RivalModeScene scene = Find<RivalModeScene>();
         if (side == "A1")
             scene.GoLeft();
@@ -95,18 +99,24 @@ public static class World
         Until(() => !core.IsInSwingColddown, 2, "the swing");
     }
 
-    /// <summary>Plays rallies, returning every ball, until the rival misses and the score grows.</summary>
+    /// <summary>Returns every ball until the rival misses and the score grows.</summary>
     public static void WinBall(RivalModeScene scene)
     {
         int score = scene.PlayerScore;
-        while (scene.PlayerScore == score)
-            Return(scene.BTCore);
+        while (true)
+        {
+            Until(() => scene.PlayerScore > score || scene.BTCore.IsAbleToHitBack, 15, "the hit window");
+            if (scene.PlayerScore > score)
+                return;
+            Swing(scene.BTCore, scene.BTCore.ManAHitPos);
+        }
     }
 
-    /// <summary>Lets the ball pass without a swing until the rival scores.</summary>
+    /// <summary>Lets the ball pass without a swing until the rival scores, and lets the miss show.</summary>
     public static void LoseBall(RivalModeScene scene)
     {
         int score = scene.EnemyScore;
         Until(() => scene.EnemyScore > score, 15, "a lost ball");
+        Run(1f);
     }
 }
