@@ -47,6 +47,18 @@ public static class World
         }
     }
 
+    /// <summary>Steps frames, in real time, until an answer from the network arrives.</summary>
+    public static void UntilAnswered(Func<bool> answered, string what)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!answered())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out waiting for " + what);
+            Host.Step(Frame);
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
     public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     public static GameDb Db { get { return TechMgr.Datastore.GameDb; } }
