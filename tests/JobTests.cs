@@ -96,16 +96,7 @@ public class JobTests
     [Fact]
     public void LosingGameOffersReviveAndWatchingGivesBallBack()
     {
-        World.Start();
-        RivalModeScene scene = World.EnterMatch(1);
-        World.WinBall(scene);
-        World.WinBall(scene);
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        World.Until(() => scene.Revive.gameObject.activeSelf, 5, "the revive offer");
+        RivalModeScene scene = ReviveOffered();
         scene.Revive.OnWatchVideoUp();
         World.Until(() => scene.EnemyScore == 2, 5, "the ball back");
         Assert.Equal(1, World.Db.NumOfReviveWatch);
@@ -116,16 +107,7 @@ public class JobTests
     [Fact]
     public void LosingGameNoThanksShowsBridgeAndTryAgainRestarts()
     {
-        World.Start();
-        RivalModeScene scene = World.EnterMatch(1);
-        World.WinBall(scene);
-        World.WinBall(scene);
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        World.Until(() => scene.Revive.gameObject.activeSelf, 5, "the revive offer");
+        RivalModeScene scene = ReviveOffered();
         scene.Revive.OnNoThanksClick();
         World.Until(() => scene.Bridge.BridgeRetryBtnImage.gameObject.activeInHierarchy, 5, "the bridge");
         Assert.Equal(1, World.Db.NumOfReviveClose);
@@ -241,11 +223,7 @@ public class JobTests
     {
         World.Start();
         RivalModeScene scene = World.EnterMatch();
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
+        World.LoseGame(scene);
         World.Until(() => scene.Bridge.RivalBridgeScrollRectGroup.activeInHierarchy, 5, "the bridge");
         World.Run(1f);
         var scroll = World.Find<RivalModeBridgeScrollRect>();
@@ -274,5 +252,17 @@ public class JobTests
         Assert.False(banner.YesBtnImage.gameObject.activeSelf);
         Assert.False(banner.CountDownText.gameObject.activeSelf);
         Assert.Equal(-1034.3f, banner.transform.localPosition.y, 1);
+    }
+
+    /// <summary>Loses the second rival's game at 2 to 3, when the revive offer comes.</summary>
+    static RivalModeScene ReviveOffered()
+    {
+        World.Start();
+        RivalModeScene scene = World.EnterMatch(1);
+        World.WinBall(scene);
+        World.WinBall(scene);
+        World.LoseGame(scene);
+        World.Until(() => scene.Revive.gameObject.activeSelf, 5, "the revive offer");
+        return scene;
     }
 }

@@ -173,11 +173,7 @@ public class MatchRuleTests
         TechMgr.Ad.ShowVideo();
         World.WinBall(scene);
         World.WinBall(scene);
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
-        scene.OnTouchPanelClick();
-        World.LoseBall(scene);
+        World.LoseGame(scene);
         World.Until(() => scene.Bridge.BridgeRetryBtnImage.gameObject.activeInHierarchy, 5, "the bridge");
         Assert.False(scene.Revive.gameObject.activeSelf);
         Assert.Equal(0, World.Db.NumOfReviveShow);

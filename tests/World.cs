@@ -131,4 +131,15 @@ public static class World
         Until(() => scene.EnemyScore > score, 15, "a lost ball");
         Run(1f);
     }
+
+    /// <summary>Loses three balls in a row, tapping to serve again between them.</summary>
+    public static void LoseGame(RivalModeScene scene)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            if (i > 0)
+                scene.OnTouchPanelClick();
+            LoseBall(scene);
+        }
+    }
 }
