@@ -34,15 +34,16 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(o => o.InScene).ToList(); }
 
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            for (; type != null; type = type.BaseType)
-            {
-                var method = type.GetMethod(name, AnyInstance | BindingFlags.DeclaredOnly);
-                if (method != null)
-                    return method;
-            }
-            return null;
+            MethodInfo method;
+            if (methods.TryGetValue((type, name), out method))
+                return method;
+            for (Type t = type; t != null && method == null; t = t.BaseType)
+                method = t.GetMethod(name, AnyInstance | BindingFlags.DeclaredOnly);
+            return methods[(type, name)] = method;
         }
 
         static object Send(MonoBehaviour behaviour, string message, params object[] args)
