@@ -46,22 +46,24 @@ namespace UnityEngine
             return methods[(type, name)] = method;
         }
 
-        static object Send(MonoBehaviour behaviour, string message, params object[] args)
+        static void Send(MonoBehaviour behaviour, string message, params object[] args)
         {
             var method = FindMethod(behaviour.GetType(), message);
-            if (method == null || method.GetParameters().Length != args.Length)
-                return null;
+            if (method != null && method.GetParameters().Length == args.Length)
+                Call(behaviour, method, args);
+        }
+
+        /// <summary>Calls a message or a tap's handler; one that returns an IEnumerator runs as a coroutine.</summary>
+        static void Call(MonoBehaviour behaviour, MethodInfo method, object[] args)
+        {
             try
             {
-                object result = method.Invoke(behaviour, args);
-                if (result is IEnumerator routine)
+                if (method.Invoke(behaviour, args) is IEnumerator routine)
                     behaviour.StartCoroutine(routine);
-                return result;
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
-                return null;
             }
         }
 
@@ -617,15 +619,7 @@ namespace UnityEngine
             var parameters = method.GetParameters();
             var args = parameters.Select((p, i) => i == 0 && argument != null ? Convert(argument, p.ParameterType)
                 : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
-            try
-            {
-                if (method.Invoke(behaviour, args) is IEnumerator routine)
-                    behaviour.StartCoroutine(routine);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
+            Call(behaviour, method, args);
         }
 
         static T[] FindObjectsOf<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
