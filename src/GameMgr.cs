@@ -1,7 +1,8 @@
 /*
  * The game's root object in the main scene. On Start it initializes the tech layer, then Init sets
  * up the settings panel, shows the home scene, loads the rival mode scene hidden and loads a
- * rewarded video for the revive offer. Scenes.RestartScenes calls Init again.
+ * rewarded video for the revive offer; each closed video loads the next. Scenes.RestartScenes
+ * calls Init again.
  */
 using UnityEngine;
 
@@ -17,6 +18,7 @@ public class GameMgr : Singleton<GameMgr>
     void Start()
     {
         Singleton<TechMgr>.Instance.Init();
+        TechMgr.Ad.OnVideoClosed += TechMgr.Ad.LoadVideo;
         Init();
     }
 

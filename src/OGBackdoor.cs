@@ -1,7 +1,8 @@
 /*
  * The developer panel. It is not drawn here: tapping the knob (OnKnobTap) authorizes the panel
  * once, which raises onBackdoorAuthorizedDelegate so every plugin adds its entries, and writes the
- * entries to the log. An entry is tapped by its label (OnEntryTap): a button runs, an input field
+ * entries to the log. An entry is tapped by its label (OnEntryTap), or by its section's title and
+ * label (e.g. "[ OGAd ] Enable/Disable Logs") where labels repeat: a button runs, an input field
  * takes the focus, and the text typed next (OnTextInput) goes to that field's callback.
  */
 using System.Collections.Generic;
@@ -27,6 +28,7 @@ public class OGBackdoor : BasePlugin
     private class Entry
     {
         public string title;
+        public string section;
         public string label;
         public string value;
         public OnButtonClickDelegate onClick;
@@ -38,6 +40,7 @@ public class OGBackdoor : BasePlugin
     private Color knobTextColor = Color.white;
     private bool isAuthorized;
     private Entry focusedInput;
+    private string section;
 
     public string Status { get; private set; }
 
@@ -53,12 +56,13 @@ public class OGBackdoor : BasePlugin
 
     public void AddTitle(string title)
     {
+        section = title;
         entries.Add(new Entry { title = title });
     }
 
     public void AddButton(string label, OnButtonClickDelegate onClick)
     {
-        entries.Add(new Entry { label = label, onClick = onClick });
+        entries.Add(new Entry { section = section, label = label, onClick = onClick });
     }
 
     public void AddSpacing()
@@ -68,7 +72,7 @@ public class OGBackdoor : BasePlugin
 
     public void AddInputField(string label, string value, OnInputEndEditDelegate onEndEdit)
     {
-        entries.Add(new Entry { label = label, value = value, onEndEdit = onEndEdit });
+        entries.Add(new Entry { section = section, label = label, value = value, onEndEdit = onEndEdit });
     }
 
     public void SetStatus(string status)
@@ -104,7 +108,7 @@ public class OGBackdoor : BasePlugin
 
     public void OnEntryTap(string label)
     {
-        Entry entry = entries.Find(e => e.label == label);
+        Entry entry = entries.Find(e => e.label == label || e.section + " " + e.label == label);
         if (entry == null)
         {
             Debug.LogWarning("[OGBackdoor] No entry labelled " + label);

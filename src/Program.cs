@@ -76,16 +76,18 @@ public static class Program
         scene.Audiance.gameObject.SetActive(false);
         scene.BTCore.ManAHitPos = scene.BTCore.ManACurPos = "A1";
         scene.BTCore.ManBCurPos = scene.BTCore.ManBNextPos = "B1";
+        // The serve trail's hit window, which the core's prefab holds before the first serve loads it.
+        scene.BTCore.hitBackStartFrame = 14;
+        scene.BTCore.hitBackEndFrame = 23;
 
-        // The bridge turns its own object off; its parts show inside BridgeGroup.
+        // The bridge turns its own object on and off as its BridgeGroup.
         RivalModeBridge bridge = scene.Bridge;
-        foreach (Transform part in bridge.transform)
-            if (part != bridge.BridgeGroup.transform)
-                part.SetParent(bridge.BridgeGroup.transform, false);
-        bridge.BridgeGroup.transform.SetParent(canvas, false);
+        UnityEngine.Object.DestroyImmediate(bridge.BridgeGroup);
+        bridge.BridgeGroup = bridge.gameObject;
         RivalModeBridgeScrollRect scroll = bridge.RivalBridgeScrollRectGroup.AddComponent<RivalModeBridgeScrollRect>();
         scroll.Bridge = bridge;
         scroll.content = bridge.RivalBridgeScrollContent;
+        scroll.onValueChanged.AddListener(bridge.OnScrollRectValueChange);
         scroll.content.gameObject.AddComponent<Image>();
         for (int i = 0; i < bridge.RivalBridgeImages.Length; i++)
         {
@@ -107,7 +109,10 @@ public static class Program
         Trail<BallTrail_From>("FirstBallTrail Image", canvas);
     }
 
-    /// <summary>A ball trail with uniform frame markers: From and To 24 frames, Lose 16 at 0.03 s.</summary>
+    /// <summary>
+    /// A ball trail with uniform frame markers: From and To 24 frames, Lose 16 at 0.03 s; a From
+    /// trail's hit window ends on its last frame.
+    /// </summary>
     static void Trail<T>(string name, Transform canvas) where T : BallTrail
     {
         T trail = Part<T>(name, canvas);
@@ -119,7 +124,7 @@ public static class Program
         {
             from.TouchTableFrame = 8;
             from.HitBackStartFrame = 14;
-            from.HitBackEndFrame = 22;
+            from.HitBackEndFrame = 23;
             from.ChangeToLoseTrailFrame = 20;
         }
         if (trail is BallTrail_To to)

@@ -137,6 +137,11 @@ public class RivalModeScene : BaseScene
 
 		Revive.VideoReward_Delegate -= Revive_VideoReward;
 		Revive.NoThanksBtnClick_Delegate -= Revive_NoThanksClick;
+		TechMgr.Ad.OnVideoOpening -= Revive.OnVideoOpen;
+		TechMgr.Ad.OnVideoRewarded -= Revive.OnVideoReward;
+		TechMgr.Ad.OnVideoClosed -= Revive.OnVideoClosed;
+		TechMgr.Ad.OnVideoFailedToLoad -= Revive.OnVideoFailedToLoad;
+		TechMgr.Ad.OnVideoLoaded -= Revive.OnVideoLoaded;
 
 		ShareGIF.ShareComplete_Delegate -= Share_ShareSceneCloseAnim;
 		ShareGIF.CancelShare_Delegate -= Share_ShareSceneCloseAnim;

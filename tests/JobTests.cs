@@ -65,7 +65,7 @@ public class JobTests
     {
         World.Start();
         RivalModeScene scene = World.EnterMatch();
-        World.Until(() => scene.BTCore.BallTrailImageTmp.name == "FirstBallTrail Image", 5, "the serve");
+        World.Until(() => scene.BTCore.BallTrailImageTmp == scene.BTCore.TossBallTrailImage, 5, "the toss");
         scene.GoLeft();
         World.LoseBall(scene);
         Assert.Equal("Lose Ball", scene.WinLoseBallText.text);
@@ -94,25 +94,41 @@ public class JobTests
     }
 
     [Fact]
-    public void LosingGameOffersReviveAndWatchingGivesBallBack()
+    public void LosingGameOffersReviveAndWatchingGivesBallBackEachLostGame()
     {
+        World.Start();
+        World.EnterMatch(1);
+        GameMgr.Instance.Settings.OnHomeBtnDown();
+        World.Until(() => World.Find<HomeScene>().m_canvas.activeSelf, 3, "the home screen");
         RivalModeScene scene = ReviveOffered();
         scene.Revive.OnWatchVideoUp();
         World.Until(() => scene.EnemyScore == 2, 5, "the ball back");
+        World.Run(0.1f);
+        Assert.Equal(2, scene.EnemyScore);
         Assert.Equal(1, World.Db.NumOfReviveWatch);
         World.Return(scene.BTCore);
         Assert.Equal(Core.SequenceStates.To, scene.BTCore.SequenceState);
+
+        World.WinBall(scene);
+        World.Until(() => World.Db.OutterStageOrder == 2, 10, "the next rival");
+        World.Until(() => scene.HitLeftBtnImage.enabled, 10, "the next match");
+        ReviveOffered(scene);
+        Assert.Equal(2, World.Db.NumOfReviveShow);
     }
 
     [Fact]
     public void LosingGameNoThanksShowsBridgeAndTryAgainRestarts()
     {
+        World.Start();
         RivalModeScene scene = ReviveOffered();
         scene.Revive.OnNoThanksClick();
         World.Until(() => scene.Bridge.BridgeRetryBtnImage.gameObject.activeInHierarchy, 5, "the bridge");
         Assert.Equal(1, World.Db.NumOfReviveClose);
         Assert.Equal(1, World.Db.OutterStageRetryCount[1]);
         World.Run(2.5f);
+        Assert.Equal("Auntie May", scene.Bridge.EnemyNameText.text);
+        Assert.Equal("09", scene.Bridge.EnemyNumberText.text);
+        Assert.Empty(Host.Errors);
         scene.OnRetryBtnCLick();
         Assert.Equal(0, scene.EnemyScore);
         World.Return(scene.BTCore);
@@ -208,14 +224,15 @@ public class JobTests
     {
         World.Start();
         string reward = null;
+        int loads = 0;
         TechMgr.Ad.OnVideoRewarded += (type, amount) => reward = type + " " + amount;
+        TechMgr.Ad.OnVideoLoaded += () => loads++;
         Assert.True(TechMgr.Ad.HasVideo());
         TechMgr.Ad.ShowVideo();
-        Assert.False(TechMgr.Ad.HasVideo());
+        Assert.Equal(1, loads);
+        Assert.True(TechMgr.Ad.HasVideo());
         World.Run(0.1f);
         Assert.Equal("Reward 1", reward);
-        TechMgr.Ad.LoadVideo();
-        Assert.True(TechMgr.Ad.HasVideo());
     }
 
     [Fact]
@@ -226,6 +243,7 @@ public class JobTests
         World.LoseGame(scene);
         World.Until(() => scene.Bridge.RivalBridgeScrollRectGroup.activeInHierarchy, 5, "the bridge");
         World.Run(1f);
+        Assert.Equal("Little Tom", scene.Bridge.EnemyNameText.text);
         var scroll = World.Find<RivalModeBridgeScrollRect>();
         var drag = new UnityEngine.EventSystems.PointerEventData { delta = new Vector2(-700, 0) };
         scroll.OnBeginDrag(drag);
@@ -235,6 +253,10 @@ public class JobTests
         Assert.True(World.Db.IsBridgeScrolledByUser);
         Assert.Equal(-scene.Bridge.RivalBridgeImages[1].transform.localPosition.x, scroll.content.localPosition.x, 1);
         Assert.True(scroll.content.GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.Equal("???", scene.Bridge.EnemyNameText.text);
+        Assert.Equal("09", scene.Bridge.EnemyNumberText.text);
+        Assert.False(scene.Bridge.FingerImage.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -254,11 +276,13 @@ public class JobTests
         Assert.Equal(-1034.3f, banner.transform.localPosition.y, 1);
     }
 
-    /// <summary>Loses the second rival's game at 2 to 3, when the revive offer comes.</summary>
-    static RivalModeScene ReviveOffered()
+    /// <summary>
+    /// Wins two balls and loses the game at 2 to 3, when the revive offer comes; without a match
+    /// given, enters the second rival's from the home screen.
+    /// </summary>
+    static RivalModeScene ReviveOffered(RivalModeScene scene = null)
     {
-        World.Start();
-        RivalModeScene scene = World.EnterMatch(1);
+        scene = scene ?? World.EnterMatch(1);
         World.WinBall(scene);
         World.WinBall(scene);
         World.LoseGame(scene);

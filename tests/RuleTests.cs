@@ -11,7 +11,7 @@ using Xunit;
 public class HitJudgingTests
 {
     [Fact]
-    public void ReturnAtA3CountsOnItsSixthSwingFrame()
+    public void ReturnAtA3CountsOnItsSixthSwingFrameAndOneOnTheLastOpenFrameLosesTheBall()
     {
         World.Start();
         RivalModeScene scene = World.EnterMatch(2);
@@ -25,6 +25,15 @@ public class HitJudgingTests
         Assert.True(core.ManAA3Image.enabled);
         World.Until(() => core.SequenceState == Core.SequenceStates.To, 1, "the return");
         Assert.Equal(Core.MissHitState.None, core.MissHitInfo);
+
+        // The swing lands after the window closes; the ball goes on to the lose trail.
+        World.Until(() => core.SequenceState == Core.SequenceStates.From && core.curSpriteIndex_Getter == core.BallTrailSequenceTmp.Length - 2, 10, "the last open frame");
+        Assert.True(core.IsAbleToHitBack);
+        core.ManAHitPos = "A3";
+        scene.GoRight();
+        World.Until(() => scene.EnemyScore == 1, 1, "the lost ball");
+        World.Until(() => core.curSpriteIndex_Getter == core.BallTrailSequenceTmp.Length - 1, 2, "the lose trail's end");
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -169,8 +178,9 @@ public class MatchRuleTests
     public void NoReviveOfferWithoutALoadedVideo()
     {
         World.Start();
-        RivalModeScene scene = World.EnterMatch(1);
+        TechMgr.Ad.OnVideoClosed -= TechMgr.Ad.LoadVideo;
         TechMgr.Ad.ShowVideo();
+        RivalModeScene scene = World.EnterMatch(1);
         World.WinBall(scene);
         World.WinBall(scene);
         World.LoseGame(scene);

@@ -88,12 +88,10 @@ public class BackdoorTests
         OGBackdoor backdoor = TechMgr.Backdoor;
         backdoor.OnKnobTap();
         backdoor.OnKnobTap();
-        backdoor.OnEntryTap("Show Video");
-        backdoor.OnEntryTap("Has Video");
-        Assert.Equal("Has Video False", backdoor.Status);
-        backdoor.OnEntryTap("Load Video");
         backdoor.OnEntryTap("Has Video");
         Assert.Equal("Has Video True", backdoor.Status);
+        backdoor.OnEntryTap("[ OGAd ] Enable/Disable Logs");
+        Assert.Equal("AdMgr Log Enabled = True", backdoor.Status);
 
         backdoor.OnEntryTap("Log Event");
         Assert.Equal("OGBackdoor_test", Assert.Single(TechMgr.Analytics.m_autoDb.events).name);

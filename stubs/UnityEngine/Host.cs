@@ -397,8 +397,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Clones the object's GameObject with its children and components. References to objects
-        /// inside the clone point at their copies; delegates and non-public fields of game scripts
-        /// are not copied, as Unity copies only serialized fields.
+        /// inside the clone point at their copies, as do a scroll rect's listeners; delegates and
+        /// non-public fields of game scripts are not copied, as Unity copies only serialized fields.
         /// </summary>
         internal static Object Clone(Object original, Transform parent)
         {
@@ -460,6 +460,14 @@ namespace UnityEngine
         {
             if (value is Object obj)
                 return obj != null && map.TryGetValue(obj, out Object copy) ? copy : value;
+            if (value is ScrollRect.ScrollRectEvent scrollEvent)
+            {
+                var copy = new ScrollRect.ScrollRectEvent();
+                foreach (Action call in scrollEvent.listeners)
+                    copy.AddListener(call.Target is Object target && map.ContainsKey(target)
+                        ? (Action)Delegate.CreateDelegate(typeof(Action), map[target], call.Method) : call);
+                return copy;
+            }
             if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
             {
                 var copy = (Array)array.Clone();

@@ -1,8 +1,10 @@
 /*
  * Stand-in for Unity's UI types (UnityEngine.UI, UnityEngine.EventSystems): graphics keep their
  * color, sprite and text for the console's `show`; the renderer is not rebuilt. A ScrollRect moves
- * its content by a drag's distance.
+ * its content by a drag's distance and raises its value-changed event.
  */
+using System;
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.EventSystems
@@ -43,17 +45,34 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
+        /// <summary>
+        /// The value-changed event. A listener stands for one set on the prefab: a method of an
+        /// object, which a clone calls on its own copy of that object (see Host.Clone).
+        /// </summary>
+        public class ScrollRectEvent
+        {
+            internal List<Action> listeners = new List<Action>();
+
+            public void AddListener(Action call) { listeners.Add(call); }
+
+            internal void Invoke() { foreach (Action call in listeners.ToArray()) call(); }
+        }
+
         public RectTransform content;
         public float horizontalNormalizedPosition;
         public float verticalNormalizedPosition;
         public Vector2 velocity;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
 
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (content != null)
+            {
                 content.localPosition += (Vector3)eventData.delta;
+                onValueChanged.Invoke();
+            }
         }
 
         public virtual void OnEndDrag(PointerEventData eventData) { }

@@ -19,10 +19,6 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task task;
 
-        public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
-
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = Rewrite(url);
