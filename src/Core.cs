@@ -53,7 +53,7 @@ public class Core : MonoBehaviour
     /// <summary>
     /// Only one trail image is shown at a time. ChangeTrailImage hides this one before pointing the
     /// field at the next, and the field may still be null before the first serve, which is why
-    /// BallTrailAnim checks it.
+    /// BallTrailAnim and ResetOnLeaveScene check it.
     /// </summary>
     public Image BallTrailImageTmp;
     
@@ -386,7 +386,7 @@ public class Core : MonoBehaviour
         // The serve runs on its own local index at 0.028 s per frame, and curSpriteIndex stays at
         // 0 during it. Example: with hitBackStartFrame 10 and hitBackEndFrame 18, the window opens
         // at frame 10 and the lose trail image appears at frame 16. At frame 18 the window closes,
-        // and without a return the lose sprites are loaded.
+        // and without a return the lose sprites are loaded and the main loop plays them from frame 0.
         index = 0;
             while (index < BallTrailSequenceTmp.Length)
             {
@@ -416,6 +416,7 @@ public class Core : MonoBehaviour
                             Lose_Delegate();
 
                         curSpriteIndex = 0;
+                        break;
                     }
                 }
                 // Checked on every serve frame, so a return made anywhere in the window ends the
@@ -1124,7 +1125,10 @@ public class Core : MonoBehaviour
     public void ResetOnLeaveScene()
     {
         StopAllCoroutines();
-        BallTrailImageTmp.sprite = NothingSprite;
+        if (BallTrailImageTmp != null)
+        {
+            BallTrailImageTmp.sprite = NothingSprite;
+        }
         curSpriteIndex = 0;
         ManAImage.sprite = NormalSwingSequence[0];
         ManAImage.enabled = true;

@@ -18,7 +18,7 @@ public static class GameObjectRoutes
 
         foreach(UnityEngine.Object gameObject in gameObjects)
         {
-            json += String.Format("\"{0}\", ", gameObject.name);
+            json += String.Format("{0}, ", System.Text.Json.JsonSerializer.Serialize(gameObject.name));
         }
 
         // Trims the trailing ", " after the last name; with no objects the result is "[]".

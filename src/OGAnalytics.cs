@@ -453,6 +453,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
             if (m_logEnabled)
                 Debug.Log("[OGAnalytics].PostData: error = " + www.error + ", text = " + www.text);
         }
+        www.Dispose();
 
         // Runs after success and failure alike, so a failed upload still counts and still restarts
         // the sampling cooldown.

@@ -38,7 +38,7 @@ public class OGPromotion : BasePlugin, IOGPromotion
 
 	private void HandleOnKeyboardDoneEvent(string text)
 	{
-		bool flag = Convert.ToBoolean(PlayerPrefs.GetInt(text));
+		bool flag = Convert.ToBoolean(PlayerPrefs.GetInt(text.ToUpper()));
 		if (flag)
 		{
 			if (m_callback != null)
@@ -374,7 +374,7 @@ public class OGPromotion : BasePlugin, IOGPromotion
 				TechMgr.NativeHelper.ShowAlert("Code is Invalid", "Sorry, the code you entered is invalid. Please check again.\nStay tune to our Facebook Page for new promotion codes!", "OK", null);
 			}
 		}
-		else if (reward_currency == "Coin")
+		else if (string.Equals(reward_currency, "coin", StringComparison.OrdinalIgnoreCase))
 		{
 			TechMgr.NativeHelper.ShowAlert("Code Redemption Successful", "Your promotion code is redeemed successfully\nWe have added " + reward_quantity + " coins for you! Enjoy and share this game!", "OK", null);
 		}

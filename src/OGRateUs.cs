@@ -459,13 +459,13 @@ public class OGRateUs : BasePlugin, IOGRateUs
             using (WWW www = new WWW(url, form.data, headers))
             {
                 yield return www;
-                isPerformingPost = false;
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     if (m_logEnabled)
                     {
                         Debug.LogWarning("[OGRateUs] SendPendingFeedbackCoroutine - www.error = " + www.error);
                     }
+                    isPerformingPost = false;
                     yield break;
                 }
                 else

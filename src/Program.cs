@@ -79,6 +79,8 @@ public static class Program
         // The serve trail's hit window, which the core's prefab holds before the first serve loads it.
         scene.BTCore.hitBackStartFrame = 14;
         scene.BTCore.hitBackEndFrame = 23;
+        // No trail image is in use until the first serve picks one.
+        scene.BTCore.BallTrailImageTmp = null;
 
         // The bridge turns its own object on and off as its BridgeGroup.
         RivalModeBridge bridge = scene.Bridge;

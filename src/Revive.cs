@@ -52,6 +52,7 @@ public class Revive : MonoBehaviour {
     BallShadowImage.color = new Color(1, 1, 1, 0.2f);
     WatchVideoImage.color = new Color(1, 1, 1, 1);
     WatchVideoShadowImage.color = new Color(1, 1, 1, 0.2f);
+    WatchVideoShadowImage.enabled = true;
 
     yield return new WaitForEndOfFrame();
     LeanTween.moveLocalX(this.gameObject, 0, 0.35f).setEase(LeanTweenType.easeOutQuint);
@@ -70,6 +71,9 @@ public class Revive : MonoBehaviour {
 
       if(counter == 0)
       {
+        WatchVideoImage.raycastTarget = false;
+        NoThanksText.raycastTarget = false;
+
         LeanTween.textAlpha(OneMoreBallText.rectTransform, 0, 0.4f);
         LeanTween.textAlpha(CountDownText.rectTransform, 0, 0.4f);
         LeanTween.textAlpha(NoThanksText.rectTransform, 0, 0.4f);

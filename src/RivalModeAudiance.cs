@@ -162,6 +162,9 @@ public class RivalModeAudiance : MonoBehaviour {
 
   IEnumerator Audiance1Anim()
   {
+    if (AudianceASeq.Length == 0)
+      yield break;
+
     while (true)
     {
       int index = 0;

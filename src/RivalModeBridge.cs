@@ -311,7 +311,7 @@ public class RivalModeBridge : MonoBehaviour
         else
         {
             RightRightEnemyImage.enabled = true;
-            RightRightEnemyImage.sprite = BridgeEnemyUnknowSprites[middleRival.SpriteIndex];
+            RightRightEnemyImage.sprite = BridgeEnemyUnknowSprites[RivalModeModel.GetRivalData(middleRival.StageOrder + 2).SpriteIndex];
             RightRightEnemyImage.rectTransform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
             RightRightEnemyImage.SetNativeSize();
         }
@@ -537,7 +537,7 @@ public class RivalModeBridge : MonoBehaviour
 
     private IEnumerator ScrollFingerAnim()
     {
-        if (!TechMgr.Datastore.GameDb.IsBridgeScrolledByUser)
+        if (TechMgr.Datastore.GameDb.IsBridgeScrolledByUser)
         {
             StopCoroutine("ScrollFingerAnim");
             yield return new WaitForEndOfFrame();
@@ -546,6 +546,7 @@ public class RivalModeBridge : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         FingerImage.gameObject.SetActive(true);
+        FingerImage.enabled = true;
 
         while (true)
         {

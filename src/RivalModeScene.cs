@@ -317,7 +317,6 @@ public class RivalModeScene : BaseScene
 	public void Lose()
 	{
 		EnemyScore++;
-		Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Lose);
 		Singleton<GameMgr>.Instance.Settings.SetBgColor(Color.white, 0.3f);
 		StartCoroutine("LoseAnim");
 	}
@@ -1217,9 +1216,9 @@ public class RivalModeScene : BaseScene
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7 ){
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45 , 40f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25 , 40f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder == 7){
 					MiddleFrameInterval = MiddleFrameInterval * 0.68f;
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  0.68f;
@@ -1244,9 +1243,9 @@ public class RivalModeScene : BaseScene
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7 ){
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45 , 40f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25 , 40f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder == 7){
 					MiddleFrameInterval = MiddleFrameInterval * 0.76f;
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  0.76f;
@@ -1271,9 +1270,9 @@ public class RivalModeScene : BaseScene
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7 ){
-					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45 , 40f);
-					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
-					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45, 40f);
+					MiddleFrameInterval = MiddleFrameInterval * BiasFormula(0.88f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25 , 40f);
+					PlayerSideFrameInterval = PlayerSideFrameInterval *  BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
+					EnemySideFrameInterval = EnemySideFrameInterval * BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25, 40f);
 				}else if(TechMgr.Datastore.GameDb.OutterStageOrder == 7){
 					MiddleFrameInterval = MiddleFrameInterval * 0.76f;
 					PlayerSideFrameInterval = PlayerSideFrameInterval *  0.76f;

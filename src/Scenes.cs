@@ -139,7 +139,7 @@ public class Scenes : MonoBehaviour
             }
         }
         else
-            scene.SetViewActive(true);
+            scene.SetViewActive(false);
     }
 
     public void RestartScenes()

@@ -80,7 +80,7 @@ public class ShareGIF : MonoBehaviour
 
         TechMgr.Datastore.GameDb.RivalMode_GifShare[GIFIndex] = true;
         ++TechMgr.Datastore.GameDb.NumOfShareShare;
-        CancelShare_Delegate();
+        ShareComplete_Delegate();
     }
 
     public void OnCancelBtnClick()

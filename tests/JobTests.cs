@@ -244,6 +244,7 @@ public class JobTests
         World.Until(() => scene.Bridge.RivalBridgeScrollRectGroup.activeInHierarchy, 5, "the bridge");
         World.Run(1f);
         Assert.Equal("Little Tom", scene.Bridge.EnemyNameText.text);
+        World.Until(() => scene.Bridge.FingerImage.sprite == scene.Bridge.FingerUpSprite, 5, "the scroll hint");
         var scroll = World.Find<RivalModeBridgeScrollRect>();
         var drag = new UnityEngine.EventSystems.PointerEventData { delta = new Vector2(-700, 0) };
         scroll.OnBeginDrag(drag);

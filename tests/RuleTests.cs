@@ -1,9 +1,10 @@
 /*
- * The rules the jobs rest on: hit judging, the player's level and speed bias, colours, the
- * datastore, the level data, the revive offer and the five-ball games.
+ * The rules the jobs rest on: hit judging and the missed serve, the player's level and speed bias,
+ * colours, the datastore, the level data, the revive offer, the audience and the five-ball games.
  */
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,26 @@ public class HitJudgingTests
         World.Until(() => scene.EnemyScore == 1, 1, "the lost ball");
         World.Until(() => core.curSpriteIndex_Getter == core.BallTrailSequenceTmp.Length - 1, 2, "the lose trail's end");
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AMissedServePlaysTheLoseTrailFromItsFirstFrame()
+    {
+        World.Start();
+        RivalModeScene scene = World.EnterMatch();
+        Core core = scene.BTCore;
+        BallTrail_From serve = Object.FindObjectsOfType<BallTrail_From>().Single(t => t.name == "FirstBallTrail Image");
+        serve.HitBackStartFrame = 8;
+        serve.HitBackEndFrame = 12;
+        World.Until(() => core.SequenceState == Core.SequenceStates.Lose, 10, "the missed serve");
+        int last = -1;
+        World.Until(() =>
+        {
+            int shown = System.Array.IndexOf(core.BallTrailSequenceTmp, core.BallTrailImageTmp.sprite);
+            Assert.True(shown >= last, "lose frame " + shown + " shown after frame " + last);
+            last = shown;
+            return core.curSpriteIndex_Getter == core.BallTrailSequenceTmp.Length - 1;
+        }, 3, "the lose trail's end");
     }
 
     [Fact]
@@ -187,6 +208,19 @@ public class MatchRuleTests
         World.Until(() => scene.Bridge.BridgeRetryBtnImage.gameObject.activeInHierarchy, 5, "the bridge");
         Assert.False(scene.Revive.gameObject.activeSelf);
         Assert.Equal(0, World.Db.NumOfReviveShow);
+    }
+
+    [Fact]
+    public void AudienceShowsWithoutSpritesForItsFirstGroup()
+    {
+        World.Start();
+        RivalModeScene scene = World.EnterMatch();
+        scene.Audiance.gameObject.SetActive(true);
+        scene.Audiance.AudianceASeq = new Sprite[0];
+        Task show = Task.Run(() => scene.Audiance.Show(RivalModeAudiance.Pattern.Common));
+        Assert.True(show.Wait(5000), "the audience froze the game");
+        World.Run(1f);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
