@@ -51,7 +51,7 @@ public class Scenes : MonoBehaviour
 
     public void CloseScene<T>() where T : BaseScene
     {
-        BaseScene scene = (BaseScene)FindObjectOfType<T>();
+        BaseScene scene = FindObjectOfType<T>();
         
         if(scene != null)
         {
@@ -86,7 +86,7 @@ public class Scenes : MonoBehaviour
 
     private void ShowScene<T>() where T : BaseScene
     {
-        BaseScene scene = (BaseScene)FindObjectOfType<T>();
+        BaseScene scene = FindObjectOfType<T>();
 
         if(scene == null)
         {
@@ -116,7 +116,7 @@ public class Scenes : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
 
-        BaseScene scene = (BaseScene)FindObjectOfType<T>();
+        BaseScene scene = FindObjectOfType<T>();
 
         if (scene == null)
         {
