@@ -1692,10 +1692,10 @@ public class RivalModeScene : BaseScene
 
 	public void Reset_ControlPanelToFitResolution()
 	{
-		GoLeftPanel.rectTransform.sizeDelta = new Vector2(1280 * (Screen.width/((float)Screen.height/2272f))/1280/2, 2272);
-		GoRightPanel.rectTransform.sizeDelta = new Vector2(1280 * (Screen.width/((float)Screen.height/2272f))/1280/2, 2272);
-		HitLeftBtnImage.rectTransform.localScale = Vector3.one * (Screen.width / ((float)Screen.height / 2272f)) / 1280;
-		HitRightBtnImage.rectTransform.localScale = Vector3.one * (Screen.width / ((float)Screen.height / 2272f)) / 1280;
+		GoLeftPanel.rectTransform.sizeDelta = new Vector2(1280 * (Screen.width/(Screen.height/2272f))/1280/2, 2272);
+		GoRightPanel.rectTransform.sizeDelta = new Vector2(1280 * (Screen.width/(Screen.height/2272f))/1280/2, 2272);
+		HitLeftBtnImage.rectTransform.localScale = Vector3.one * (Screen.width / (Screen.height / 2272f)) / 1280;
+		HitRightBtnImage.rectTransform.localScale = Vector3.one * (Screen.width / (Screen.height / 2272f)) / 1280;
 	}
 
 	public void ShowHitBtn(float alpha)
