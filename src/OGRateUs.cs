@@ -72,10 +72,10 @@ public class OGRateUs : BasePlugin, IOGRateUs
         if (tutorialController == null)
         {
             var uiPrefab = Resources.Load<GameObject>("OGRateUsTutorialPrefab");
-            tutorialPrefab = Instantiate(uiPrefab) as GameObject;
-            tutorialPrefab.transform.SetParent(transform, false);
-            tutorialPrefab.SetActive(true);
-            tutorialController = tutorialPrefab.GetComponentInChildren<OGRateUsTutorialController>();
+            tutorialObject = Instantiate(uiPrefab);
+            tutorialObject.transform.SetParent(transform, false);
+            tutorialObject.SetActive(true);
+            tutorialController = tutorialObject.GetComponentInChildren<OGRateUsTutorialController>();
         }
         if (tutorialController == null)
         {
@@ -93,7 +93,7 @@ public class OGRateUs : BasePlugin, IOGRateUs
     }
 
     // Tutorial
-    private GameObject tutorialPrefab;
+    private GameObject tutorialObject;
     private OGRateUsTutorialController tutorialController;
 
     private string sku;
@@ -320,9 +320,8 @@ public class OGRateUs : BasePlugin, IOGRateUs
         }
     }
 
-    private void OnKeyboardDone(string text)
+    private void OnKeyboardDone(string comment)
     {
-        string comment = text;
         if (comment.Trim().Length == 0 || comment.Trim() == FeedbackPrefillMessage)
         {
             // 意見
