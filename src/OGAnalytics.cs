@@ -318,16 +318,16 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 
         if (jsonDB != null && jsonAutoDB != null && jsonDB.Length > 0 && jsonAutoDB.Length > 0)
         {
-            string merged1 = jsonAutoDB;
+            string merged = jsonAutoDB;
             if (jsonDB.Length > 2)
             {
-                merged1 = jsonDB.Substring(0, jsonDB.Length - 1) + "," + jsonAutoDB.Substring(1, jsonAutoDB.Length - 1);
+                merged = jsonDB.Substring(0, jsonDB.Length - 1) + "," + jsonAutoDB.Substring(1, jsonAutoDB.Length - 1);
             }
             else
             {
-                merged1 = jsonAutoDB;
+                merged = jsonAutoDB;
             }
-            return merged1;
+            return merged;
         }
 
         return null;

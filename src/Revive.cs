@@ -118,7 +118,7 @@ public class Revive : MonoBehaviour {
   {
   }
 
-  public void OnVideoFailedToLoad(string isload)
+  public void OnVideoFailedToLoad(string message)
   {
   }
 

@@ -154,10 +154,6 @@ public class RivalModeBridge : MonoBehaviour
 
         MiddleEnemyImage.transform.localScale = new Vector3(1f, 1f, 1f);
 
-        var leftTmp = LeftEnemyImage.transform.localPosition;
-        var midTmp = MiddleEnemyImage.transform.localPosition;
-        var rightTmp = RightEnemyImage.transform.localPosition;
-
         BridgeGroup.transform.localPosition = new Vector3(1700, 0, 0);
 
         LeanTween.alpha(BridgeBgImage.rectTransform, 1, 0.4f);
@@ -572,7 +568,7 @@ public class RivalModeBridge : MonoBehaviour
 
     public IEnumerator ScrollingEffect()
     {
-        Vector3 zeroVector = Vector3.one;
+        Vector3 unitScale = Vector3.one;
         float tmpDist = 0;
 
         while (true)
@@ -583,7 +579,7 @@ public class RivalModeBridge : MonoBehaviour
 
                 if (tmpDist < 500)
                 {
-                    RivalBridgeImages[i].transform.localScale = Mathf.Lerp(1f, 0.4f, tmpDist / 500f) * zeroVector;
+                    RivalBridgeImages[i].transform.localScale = Mathf.Lerp(1f, 0.4f, tmpDist / 500f) * unitScale;
                     RivalBridgeImages[i].transform.localPosition = new Vector3(RivalBridgeImages[i].transform.localPosition.x, Mathf.Lerp(-214f, -161f, tmpDist / 500f), 0);
 
                     EnemyNameText.color = new Color(0.086f, 0.086f, 0.086f, Mathf.Lerp(1, 0, tmpDist / 250f));
@@ -607,7 +603,7 @@ public class RivalModeBridge : MonoBehaviour
                 }
                 else
                 {
-                    RivalBridgeImages[i].transform.localScale = zeroVector * 0.4f;
+                    RivalBridgeImages[i].transform.localScale = unitScale * 0.4f;
                     RivalBridgeImages[i].transform.localPosition = new Vector3(RivalBridgeImages[i].transform.localPosition.x, -161, 0);
                 }
             }
